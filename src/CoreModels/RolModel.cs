@@ -1,0 +1,8 @@
+namespace CoreModels
+{
+    public class RolModel
+    {
+        public long Id { get; set; }
+        public string Nombre { get; set; }
+    }
+}
