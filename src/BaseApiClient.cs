@@ -123,7 +123,9 @@ namespace CoreApiClient
 
         private void addHeaders()
         {
-
+            // Every answer is read as JSON, so the shared HttpClient asks for JSON; it is set once.
+            if (_httpClient.DefaultRequestHeaders.Accept.Count == 0)
+                _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
         }
 
         private Uri CreateRequestUri(string relativePath)
