@@ -35,7 +35,7 @@ namespace CoreApiClient
 
             // ResponseHeadersRead makes the call return once headers arrive. The status check then
             // runs before any of the body is read, and the body is read only on success.
-            var response =
+            using var response =
                 await _httpClient.GetAsync(requestUrl, HttpCompletionOption.ResponseHeadersRead);
 
             // Any non-success status throws HttpRequestException here, so callers never get a
@@ -53,7 +53,7 @@ namespace CoreApiClient
         {
             addHeaders();
 
-            var response =
+            using var response =
                 await _httpClient.GetAsync(requestUrl, HttpCompletionOption.ResponseHeadersRead);
 
             response.EnsureSuccessStatusCode();
@@ -88,7 +88,7 @@ namespace CoreApiClient
 
             var response = content != null
                 ? await _httpClient.PutAsync(requestUrl.ToString(), CreateHttpContent(content))
-                : await _httpClient.PostAsync(requestUrl.ToString(), null);
+                : await _httpClient.PutAsync(requestUrl.ToString(), null);
 
 
             response.EnsureSuccessStatusCode();
