@@ -58,9 +58,7 @@ namespace CoreApiClient
 
             response.EnsureSuccessStatusCode();
 
-            var data = await response.Content.ReadAsStringAsync();
-
-            return data;
+            return await response.Content.ReadAsStringAsync();
         }
 
         private async Task<string> PostAsync<T>(Uri requestUrl, T content)
@@ -75,9 +73,7 @@ namespace CoreApiClient
 
             response.EnsureSuccessStatusCode();
 
-            var data = await response.Content.ReadAsStringAsync();
-
-            return data;
+            return await response.Content.ReadAsStringAsync();
         }
 
        
@@ -93,9 +89,7 @@ namespace CoreApiClient
 
             response.EnsureSuccessStatusCode();
 
-            var data = await response.Content.ReadAsStringAsync();
-
-            return data;
+            return await response.Content.ReadAsStringAsync();
         }
 
         private HttpContent CreateHttpContent<T>(T content)
